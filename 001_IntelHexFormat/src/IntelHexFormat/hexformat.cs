@@ -41,9 +41,8 @@ namespace IntelHexFormat
                     {
                         case Record.TypeID.DataRecord:
                             if (Record.DataCount == 0) { continue; }
-                            // Record.Adrs is a signed short, so 0x8000 and above would give a
-                            // negative index here.
-                            int iBufAdrs = iOffsetAdrs + Record.Adrs;
+                            // Record.Adrs is a signed short, so it is read as unsigned here.
+                            int iBufAdrs = iOffsetAdrs + (ushort)Record.Adrs;
                             for (int i = 0; i < Record.DataCount; i++)
                             {
                                 if (writeBuf.Length <= iBufAdrs)
@@ -86,8 +85,7 @@ namespace IntelHexFormat
         {
             if (datas == null || MAX_DATA_SIZE < datas.Length) { return null; }
 
-            // Out-of-range record sizes are clamped to 255. Note that Record then trims an odd 255
-            // down to nothing.
+            // Out-of-range record sizes are clamped to 255.
             if (dataCount <= 0 || 0xFF < dataCount) { dataCount = 0xFF; }
 
             int iPageAdrs;

@@ -123,14 +123,14 @@ namespace IntelHexFormat
         } // Implode
 
         /// <summary>
-        /// Only even lengths are allowed. Trailing 0xFFFF words are trimmed, and a record with
-        /// nothing left gives null.
+        /// Any length from 1 to 255. Trailing 0xFFFF words are trimmed, and a record with nothing
+        /// left gives null.
         /// </summary>
         public static string BuildDataRecord(short adrs, byte[] dataBytes, int idxStart, int length)    
         {
             int iLen = Math.Min(length, dataBytes.Length - idxStart);
             if (MAX_DATACOUNT < iLen) { iLen = MAX_DATACOUNT; }
-            if (iLen < 2 || (iLen % 2) == 1) { return null; }
+            if (iLen < 1) { return null; }
 
             int idx;
             for (idx = iLen - 2; 0 <= idx; idx -= 2)

@@ -44,13 +44,13 @@ namespace SPIWriterLib
             if (avrInfoList == null || avrInfoList.Length == 0) { return null; }
 
             // Table names carry the "AT" prefix added by the AvrInfo constructor, so "tiny85"
-            // matches "ATtiny85". The comparison is case-sensitive.
+            // matches "ATtiny85". The comparison ignores case, since options are lower-cased.
             devName = "AT" + devName;
 
             for (int i = 0; i < avrInfoList.Length; i++)
             {
                 // The first match wins, so a duplicate name later in the list is never returned.
-                if (devName == avrInfoList[i].Name)
+                if (string.Equals(devName, avrInfoList[i].Name, StringComparison.OrdinalIgnoreCase))
                 {
                     return avrInfoList[i];
                 }

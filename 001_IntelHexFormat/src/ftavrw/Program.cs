@@ -1409,7 +1409,7 @@ namespace ftavrw
           {
             // Each Low/High/Ext line is assumed to end in an 8-character bit field, which is
             // replaced by the actual bits. A line shorter than 8 characters makes Substring throw,
-            // and the catch then returns false, so the plain fuse listing is shown instead.
+            // and the catch then returns true, so the plain fuse listing is shown as well.
             s = s.Substring(0, s.Length - 8) + ByteToStrBits(fuseLo, avrdev.FuseMask.Lo) + 
                                                   string.Format(" ({0:X2})", fuseLo);
           }
@@ -1425,14 +1425,15 @@ namespace ftavrw
           }
           Console.WriteLine(s);
         }
+        // No block shown: the plain listing follows.
+        torf = !isFuse;
       }
       catch
       {
-        return (torf = false);
+        return (torf = true);
       }
 
-      // This returns false on every path, so after fuse.txt is displayed the plain fuse listing is
-      // not shown.
+      // True when the target's block was not shown, so the caller shows the plain fuse listing.
       return torf;
     } // end ShowFuseTxtVer
 
