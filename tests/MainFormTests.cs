@@ -10,8 +10,9 @@ using static Tests.WriterRun;
 namespace Tests
 {
     /// <summary>
-    /// The window's jobs: MainForm in a working folder beside ftavrw.exe and the stand-in, its
-    /// controls set and its handlers called as the user's clicks call them.
+    /// The window's jobs: MainForm, whose folder holds ftavrw.exe and the stand-in, started in
+    /// another working folder, its controls set and its handlers called as the user's clicks call
+    /// them.
     /// </summary>
     public class MainFormTests : IClassFixture<MainFormTests.Folder>
     {
@@ -23,14 +24,6 @@ namespace Tests
             public Folder()
             {
                 Directory.CreateDirectory(Dir);
-                string bin = Path.GetDirectoryName(WriterRun.ExePath);
-                foreach (string f in new[] { "ftavrw.exe", "FTD2XX_NET.dll" })
-                {
-                    File.Copy(Path.Combine(bin, f), Path.Combine(Dir, f));
-                }
-                // Mono takes the folder of an exe started by a path with "\" wrongly; the driver
-                // is found through MONO_PATH.
-                Environment.SetEnvironmentVariable("MONO_PATH", Dir);
             }
 
             public void Dispose()
@@ -42,14 +35,15 @@ namespace Tests
 
         private readonly string dir;
 
+        // The window's own folder, which holds ftavrw.exe, and its settings file.
+        private readonly string ini = Path.Combine(Path.GetDirectoryName(WriterRun.ExePath), "ftavrwg.ini");
+
         public MainFormTests(Folder folder)
         {
             dir = folder.Dir;
             Directory.SetCurrentDirectory(dir);
-            foreach (string f in new[] { "FT232R-target.bin", "ftavrwg.ini" })
-            {
-                File.Delete(Path.Combine(dir, f));
-            }
+            File.Delete(Path.Combine(dir, "FT232R-target.bin"));
+            File.Delete(ini);
         }
 
         private static T Field<T>(MainForm form, string name)
@@ -98,7 +92,7 @@ namespace Tests
         [Fact]
         public void StartAppliesSavedSettings()
         {
-            File.WriteAllLines(Path.Combine(dir, "ftavrwg.ini"), new[] { "11", "2", "1", "0", "1", "1", "0" });
+            File.WriteAllLines(ini, new[] { "11", "2", "1", "0", "1", "1", "0" });
             using (MainForm form = new MainForm())
             {
                 form.Show();
@@ -166,6 +160,12 @@ namespace Tests
                 Tick(form, "chkFuse", false);
                 Click(form, "WriteClick");
                 Assert.Equal("処理内容がありません。", Info(form));
+
+                // Paths over 2000 characters in all: the status bar tells so.
+                Tick(form, "chkFlash", true);
+                Field<ComboBox>(form, "cbFlashFile").Items.Add(new string('x', 2001) + ".hex");
+                Click(form, "WriteClick");
+                Assert.StartsWith("引数が2000字以上です", Info(form));
             }
         }
 
@@ -269,7 +269,6 @@ namespace Tests
         [Fact]
         public void SettingsAreSavedOnCloseOnlyWhenTicked()
         {
-            string ini = Path.Combine(dir, "ftavrwg.ini");
             MainForm form = new MainForm();
             form.Show();
             Field<RadioButton>(form, "rdBgBlack").Checked = true;

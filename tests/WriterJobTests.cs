@@ -209,6 +209,14 @@ namespace Tests
                 o = w.Run("-rp255");
                 Assert.Contains(":110000000C9434000C9446000C9446000C944600FF6A", o);
                 Assert.Equal(0, w.ExitCode);
+
+                // A 128 KB chip: the stand-in's 32 KB repeat, so each 64 KB block starts alike.
+                w.Write("avrinfo.txt", "\"mega1284P\", \"1E 97 05\", 128, 512, 8, 512, \"FF DF 07\", 0x3F, 1");
+                foreach (string size in new[] { "", "24" })
+                {
+                    o = w.Run("-tmega1284p -rp" + size);
+                    Assert.Contains(":020000021000EC" + Environment.NewLine + Flash16, o);
+                }
             }
         }
 

@@ -61,8 +61,7 @@ namespace AvrProgrammer {
 		/// ini利用 (ver1.00)
 		/// </summary>
 		private void FormLoad(object sender, EventArgs e) {
-			// FtavrwPath is built from the current directory, not the exe's folder, so launching
-			// from elsewhere reports the tool as missing.
+			// FtavrwPath is in this program's folder, whatever the working folder is.
 			if (!File.Exists(FtavrwPath)) {	// FTAVRW / *なし* - Pathなし
 				MessageBox.Show("このフォルダに'ftavrw.exe'がありません。" + Environment.NewLine + "FTAVRW-GUIを終了します。",
 					"FTAVRW-GUI 起動エラー",
@@ -227,7 +226,7 @@ namespace AvrProgrammer {
 			ClearOutput();
 			startInfo.Arguments = GetWriteArguments();
 			if (startInfo.Arguments == "") {	// オプション: 選択なし
-				sbInfoSet("処理内容がありません。");
+				sbInfoSetPriorityLow("処理内容がありません。");
 				return;
 			}
 			if (chkVerifySkip.Checked) {
@@ -250,7 +249,7 @@ namespace AvrProgrammer {
 				return;
 			}
 			if (startInfo.Arguments == "") {	// オプション: 選択なし
-				sbInfoSet("処理内容がありません。");
+				sbInfoSetPriorityLow("処理内容がありません。");
 				return;
 			}
 			startInfo.Arguments += " -v";
@@ -1882,16 +1881,16 @@ namespace AvrProgrammer {
 		/// <summary>
 		/// 本プログラムのパス名
 		/// </summary>
-		private static readonly string AppPath = Directory.GetCurrentDirectory() + "\\";
+		private static readonly string AppPath = AppDomain.CurrentDomain.BaseDirectory;
 
 		/// <summary>
 		/// FTAVRWのパス名
 		/// </summary>
-		private static readonly string FtavrwPath = AppPath + "ftavrw.exe";
+		private static readonly string FtavrwPath = Path.Combine(AppPath, "ftavrw.exe");
 
 		/// <summary>
 		/// 設定情報ファイル(ini)
 		/// </summary>
-		private static readonly string IniPath = AppPath + "ftavrwg.ini";
+		private static readonly string IniPath = Path.Combine(AppPath, "ftavrwg.ini");
 	}
 }

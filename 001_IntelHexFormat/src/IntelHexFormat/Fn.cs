@@ -13,10 +13,10 @@ namespace IntelHexFormat
             string[] ret = null;
             try
             {
-                // Any I/O error is hidden and shows up as a null result.
+                // An I/O error is set in HFErrorReport and gives a null result.
                 ret = File.ReadAllLines(filepath);
             }
-            catch {  }
+            catch { HFErrorReport.Set("File read error.", null); }
             return ret;
         }
 
@@ -39,11 +39,11 @@ namespace IntelHexFormat
         }
         
         /// <summary>
-        /// Lines already present are skipped, so identical records are written only once.
+        /// Identical lines are all kept: the same record may stand in two 64 KB blocks.
         /// </summary>
         public static bool SafeScAdd(StringCollection sc, string str)
         {
-            if (sc == null || sc.Contains(str)) { return false; }
+            if (sc == null) { return false; }
 
             sc.Add(str);
             return true;

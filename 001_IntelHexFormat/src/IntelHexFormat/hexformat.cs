@@ -97,7 +97,8 @@ namespace IntelHexFormat
             int iPageSize = dataCount;
             int len;
             
-            for (int idx = 0; idx < datas.Length; idx += iPageSize)
+            // A record stops at the end of its 64 KB block, so each block starts a new record.
+            for (int idx = 0; idx < datas.Length; idx += Math.Min(iPageSize, 0x10000 - idx % 0x10000))
             {
                 // Each new 64 KB block emits a segment record, but only before the next non-empty
                 // data record.
@@ -113,7 +114,7 @@ namespace IntelHexFormat
                     isDirty = true;
                 }
 
-                len = Math.Min(iPageSize, datas.Length - idx);
+                len = Math.Min(Math.Min(iPageSize, 0x10000 - iPageAdrs), datas.Length - idx);
                 
                 int i;
                 // Trailing erased 0xFFFF words are not written. A run that is all 0xFF produces no

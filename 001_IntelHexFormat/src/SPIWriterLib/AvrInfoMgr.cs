@@ -287,9 +287,9 @@ namespace SPIWriterLib
               
         private static int GetFlashSizeFromSigByte(byte sigByteFlash)
         {
-            // A byte below 0x90 gives a negative power, which produces a fraction before the cast.
-            // For example, 0x8F gives 0.5 * 1024 = 512.
-            int val = (int)Math.Pow(2.0, (double)(sigByteFlash - 0x90)) * 1024;
+            // A byte below 0x90 gives a negative power, a fraction that is multiplied before the
+            // cast. For example, 0x8F gives 0.5 * 1024 = 512.
+            int val = (int)(Math.Pow(2.0, (double)(sigByteFlash - 0x90)) * 1024);
             return val;
         }
     }

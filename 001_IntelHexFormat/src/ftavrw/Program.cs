@@ -281,16 +281,20 @@ namespace ftavrw
       }
 
       // Before closing, drives all pins low and leaves only the reset pin as an output, so the
-      // target is held in reset when the tool exits.
+      // target is held in reset when the tool exits. Without a writer object yet (the FT232
+      // setup failed), the device is only closed.
       if (ftdev != null && ftdev.IsOpen)
       {
-        // 全データ送信と全ポートLOWを指定
-        spiWriter.BufferClear();
-        spiWriter.SetPortBits(0);
+        if (spiWriter != null)
+        {
+          // 全データ送信と全ポートLOWを指定
+          spiWriter.BufferClear();
+          spiWriter.SetPortBits(0);
 
-        // リセットポートビットを読み込んでポートをアウトプットモードにする
-        byte resetMask = spiWriter.GetResetMask();
-        ftdev.SetBitMode(resetMask, 0x04);
+          // リセットポートビットを読み込んでポートをアウトプットモードにする
+          byte resetMask = spiWriter.GetResetMask();
+          ftdev.SetBitMode(resetMask, 0x04);
+        }
 
         // クローズ
         ftdev.Close();
