@@ -9,7 +9,7 @@ namespace AvrProgrammer {
 	/// <summary>
 	/// メインフォームクラス
 	/// 
-	/// FmMain.csは、FTAVRWのコマンドライン引数を直接GUIで設定するため、ハードコードされた設定が多い。
+	/// MainForm.csは、FTAVRWのコマンドライン引数を直接GUIで設定するため、ハードコードされた設定が多い。
 	/// FTAVRWへの変更に伴い、メンテが必要。
 	/// </summary>
 	public class MainForm : Form {
@@ -295,7 +295,7 @@ namespace AvrProgrammer {
 		/// <summary>
 		/// 書き込むファイルの取り出し実処理
 		/// </summary>
-		private string GetFileNames(ComboBox cb, bool c) {
+		private string GetFileNames(ComboBox cb, bool nameOnly) {
 			if (cb.Items.Count == 0) {
 				return "";
 			}
@@ -304,7 +304,7 @@ namespace AvrProgrammer {
 			for (int i = 0; i < s.Length; i++) {
 				// Names are shortened to the bare file name only for the display list, not for the
 				// command line.
-				if (c) { // ファイル名抜き出し (フルパス -> ファイル名)
+				if (nameOnly) { // ファイル名抜き出し (フルパス -> ファイル名)
 					FileInfo f = new FileInfo(s[i]);
 					s[i] = f.Name;
 				}
@@ -420,14 +420,14 @@ namespace AvrProgrammer {
 		/// <summary>
 		/// 読み出しファイルの保存
 		/// </summary>
-		private void SaveReadFile(string ft, string te, string[] vrb) {
-			SetupFileDialog(saveFileDialog1, ft, te);
+		private void SaveReadFile(string title, string ext, string[] lines) {
+			SetupFileDialog(saveFileDialog1, title, ext);
 
 			if (saveFileDialog1.ShowDialog() != DialogResult.OK) {
 				return;
 			}
 			try {
-				File.WriteAllLines(saveFileDialog1.FileName, vrb);
+				File.WriteAllLines(saveFileDialog1.FileName, lines);
 			} catch { 
 				sbInfoSet("ファイルが保存できませんでした。");
 			}
@@ -438,10 +438,10 @@ namespace AvrProgrammer {
 		/// <summary>
 		/// ファイルダイアログのプロパティ付与
 		/// </summary>
-		private void SetupFileDialog(FileDialog fd, string fr, string te) {
-			fd.Title = fr;
-			fd.Filter = string.Format("{0} (*.{1})|*.{1}|すべてのファイル|*.*", fr, te);
-			fd.DefaultExt = te;
+		private void SetupFileDialog(FileDialog fd, string title, string ext) {
+			fd.Title = title;
+			fd.Filter = string.Format("{0} (*.{1})|*.{1}|すべてのファイル|*.*", title, ext);
+			fd.DefaultExt = ext;
 			fd.FileName = "";
 		}
 
@@ -529,24 +529,24 @@ namespace AvrProgrammer {
 			if (!ext.StartsWith(".")) {
 				ext = "." + ext;
 			}
-			StringCollection ha = new StringCollection();
+			StringCollection selected = new StringCollection();
 			foreach (string file in s) {
 				if (file == null) {
 					continue;
 				}
 				// EndsWith is case-sensitive, so "X.HEX" is rejected. A file dropped twice is kept
 				// once.
-				if (file.EndsWith(ext) && !ha.Contains(file)) {
-					ha.Add(file);
+				if (file.EndsWith(ext) && !selected.Contains(file)) {
+					selected.Add(file);
 				}
 			}
-			if (ha.Count == 0) {	// カウントZeroのとき (指定した拡張子以外のファイル名が来たとき)
+			if (selected.Count == 0) {	// カウントZeroのとき (指定した拡張子以外のファイル名が来たとき)
 				return null;
 			}
-			string[] hs = new string[ha.Count];
-			ha.CopyTo(hs, 0);
+			string[] ret = new string[selected.Count];
+			selected.CopyTo(ret, 0);
 
-			return hs;
+			return ret;
 		}
 
 		/// <summary>
@@ -564,9 +564,9 @@ namespace AvrProgrammer {
 		/// ProgramFile Drag and Drop 動作 (結果出力)
 		/// </summary>
 		private void FlashFileDragDrop(object sender, DragEventArgs e) {
-			string[] fil = (string[])e.Data.GetData(DataFormats.FileDrop);
+			string[] files = (string[])e.Data.GetData(DataFormats.FileDrop);
 
-			int r = SetFileList(fil, FlashExt, cbFlashFile);
+			int r = SetFileList(files, FlashExt, cbFlashFile);
 
 			if (0 < r) {
 				chkFlash.Checked = true;
@@ -588,9 +588,9 @@ namespace AvrProgrammer {
 		/// EEPROMFile Drag and Drop 動作 (結果出力)
 		/// </summary>
 		private void EepRomFileDragDrop(object sender, DragEventArgs e) {
-			string[] fil = (string[])e.Data.GetData(DataFormats.FileDrop);
+			string[] files = (string[])e.Data.GetData(DataFormats.FileDrop);
 
-			int r = SetFileList(fil, EepRomExt, cbEepRomFile);
+			int r = SetFileList(files, EepRomExt, cbEepRomFile);
 
 			if (0 < r) {
 				chkEepRom.Checked = true;
@@ -871,7 +871,7 @@ namespace AvrProgrammer {
 			tsmCbClear = new ToolStripMenuItem();
 			btnSaveFlashFile = new Button();
 			btnFlashFileRef = new Button();
-			lblFrashRecordSize = new Label();
+			lblFlashRecordSize = new Label();
 			udFlashRecordSize = new NumericUpDown();
 			tbWriteFileList = new TextBox();
 			btnVerify = new Button();
@@ -892,7 +892,7 @@ namespace AvrProgrammer {
 			grpIAppli = new GroupBox();
 			chkInitFuse = new CheckBox();
 			chkInitEepRom = new CheckBox();
-			label1 = new Label();
+			lblInitCheck = new Label();
 			chkInitFlash = new CheckBox();
 			rdBgBlack = new RadioButton();
 			lblStdOutColor = new Label();
@@ -1253,7 +1253,7 @@ namespace AvrProgrammer {
 			grpFlash.Controls.Add(cbFlashFile);
 			grpFlash.Controls.Add(btnSaveFlashFile);
 			grpFlash.Controls.Add(btnFlashFileRef);
-			grpFlash.Controls.Add(lblFrashRecordSize);
+			grpFlash.Controls.Add(lblFlashRecordSize);
 			grpFlash.Controls.Add(udFlashRecordSize);
 			grpFlash.Enabled = false;
 			grpFlash.Location = new Point(6, 39);
@@ -1335,14 +1335,14 @@ namespace AvrProgrammer {
 			btnFlashFileRef.UseVisualStyleBackColor = true;
 			btnFlashFileRef.Click += new EventHandler(FlashFileRefClick);
 			// 
-			// lblFrashRecordSize
+			// lblFlashRecordSize
 			// 
-			lblFrashRecordSize.AutoSize = true;
-			lblFrashRecordSize.Location = new Point(63, 52);
-			lblFrashRecordSize.Name = "lblFrashRecordSize";
-			lblFrashRecordSize.Size = new Size(104, 12);
-			lblFrashRecordSize.TabIndex = 1;
-			lblFrashRecordSize.Text = "レコードサイズ (byte)";
+			lblFlashRecordSize.AutoSize = true;
+			lblFlashRecordSize.Location = new Point(63, 52);
+			lblFlashRecordSize.Name = "lblFlashRecordSize";
+			lblFlashRecordSize.Size = new Size(104, 12);
+			lblFlashRecordSize.TabIndex = 1;
+			lblFlashRecordSize.Text = "レコードサイズ (byte)";
 			// 
 			// udFlashRecordSize
 			// 
@@ -1578,7 +1578,7 @@ namespace AvrProgrammer {
 			// 
 			grpIAppli.Controls.Add(chkInitFuse);
 			grpIAppli.Controls.Add(chkInitEepRom);
-			grpIAppli.Controls.Add(label1);
+			grpIAppli.Controls.Add(lblInitCheck);
 			grpIAppli.Controls.Add(chkInitFlash);
 			grpIAppli.Controls.Add(rdBgBlack);
 			grpIAppli.Controls.Add(lblStdOutColor);
@@ -1610,14 +1610,14 @@ namespace AvrProgrammer {
 			chkInitEepRom.Text = "EEPROM(eep)";
 			chkInitEepRom.UseVisualStyleBackColor = true;
 			// 
-			// label1
+			// lblInitCheck
 			// 
-			label1.AutoSize = true;
-			label1.Location = new Point(6, 49);
-			label1.Name = "label1";
-			label1.Size = new Size(174, 12);
-			label1.TabIndex = 9005;
-			label1.Text = "スタート時にチェック・オンしておく項目";
+			lblInitCheck.AutoSize = true;
+			lblInitCheck.Location = new Point(6, 49);
+			lblInitCheck.Name = "lblInitCheck";
+			lblInitCheck.Size = new Size(174, 12);
+			lblInitCheck.TabIndex = 9005;
+			lblInitCheck.Text = "スタート時にチェック・オンしておく項目";
 			// 
 			// chkInitFlash
 			// 
@@ -1765,7 +1765,7 @@ namespace AvrProgrammer {
 			this.Controls.Add(menuStrip1);
 			this.MainMenuStrip = menuStrip1;
 			this.MinimumSize = new Size(502, 134);
-			this.Name = "FmMain";
+			this.Name = "MainForm";
 			this.Text = "FTAVRW-GUI";
 			this.Load += new EventHandler(FormLoad);
 			this.FormClosing += new FormClosingEventHandler(MainFormClosing);
@@ -1839,7 +1839,7 @@ namespace AvrProgrammer {
 		private ContextMenuStrip cmsCbFlash;
 		private ToolStripMenuItem tsmCbClear;
 		private NumericUpDown udFlashRecordSize;
-		private Label lblFrashRecordSize;
+		private Label lblFlashRecordSize;
 		private Label lblFlashRead;
 		private Label lblFlashWrite;
 		private Label lblEepRomRecordSize;
@@ -1871,7 +1871,7 @@ namespace AvrProgrammer {
 		private RadioButton rdWindows;
 		private NumericUpDown udModuleID;
 		private Label lblOptR;
-		private Label label1;
+		private Label lblInitCheck;
 		private Label lblOptE;
 		private CheckBox chkInitFuse;
 		private CheckBox chkInitEepRom;

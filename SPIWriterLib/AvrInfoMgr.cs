@@ -83,7 +83,7 @@ namespace SPIWriterLib
                 // condition.
                 for (int j = 0; isMatch && j < AvrInfo.SIGNATURE_BYTE_SIZE; j++)
                 {
-                    isMatch = isMatch && (avrInfo.SignatueBytes[j] == sigBytes[j]);
+                    isMatch = isMatch && (avrInfo.SignatureBytes[j] == sigBytes[j]);
                 }
 
                 if (isMatch)
@@ -208,7 +208,7 @@ namespace SPIWriterLib
         private static readonly byte[] DefaultFuseMasks = new byte[] { 0xFF, 0xFF, 0xFF };
 
         public readonly string	Name;
-        public readonly byte[]	SignatueBytes;
+        public readonly byte[]	SignatureBytes;
         public readonly byte[]  FuseMasks;
         public readonly byte	LockMask;
         
@@ -233,7 +233,7 @@ namespace SPIWriterLib
            Name = "AT" + (string.IsNullOrEmpty(name) ? "xxxx" : name);
            // An unparsable signature falls back to FF FF FF, which matches no entry in the
            // built-in table.
-           SignatueBytes = StrBytesToByteArray(strSigByte, SIGNATURE_BYTE_SIZE, DefaultSigBytes);
+           SignatureBytes = StrBytesToByteArray(strSigByte, SIGNATURE_BYTE_SIZE, DefaultSigBytes);
            FuseMasks = StrBytesToByteArray(strFuseMask, SIGNATURE_BYTE_SIZE, DefaultFuseMasks);
            
            FuseMask.Lo = FuseMasks[0];
@@ -243,7 +243,7 @@ namespace SPIWriterLib
            LockMask = lockMask;
            // The flash size comes from the second signature byte, not from the page columns. For
            // example, 0x95 gives 2^5 * 1024 = 32768 bytes.
-           FlashSizeByte = GetFlashSizeFromSigByte(SignatueBytes[SB_FLASH]);
+           FlashSizeByte = GetFlashSizeFromSigByte(SignatureBytes[SB_FLASH]);
            FlashSizePage = flashSizePage;
            FlashWordPerPage = flashWordPerPage;
            EEPRomSizePage = eepromSizePage;

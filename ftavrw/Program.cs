@@ -1159,10 +1159,10 @@ namespace ftavrw
 
         if (!App.options.Contains("-v-"))
         {
-          byte hi_r = spiWriter.ReadFuseHighBits();
+          byte readHi = spiWriter.ReadFuseHighBits();
 
           string mes = null;
-          bool isOK = VerifyFuse(hi, hi_r, avrdev.FuseMask.Hi, s, ref mes);
+          bool isOK = VerifyFuse(hi, readHi, avrdev.FuseMask.Hi, s, ref mes);
           if (!isOK || App.options.Contains("-v"))
           {
             Console.WriteLine(mes);
@@ -1190,10 +1190,10 @@ namespace ftavrw
 
         if (!App.options.Contains("-v-"))
         {
-          byte ex_r = spiWriter.ReadExtendedFuseBits();
+          byte readEx = spiWriter.ReadExtendedFuseBits();
 
           string mes = null;
-          bool isOK = VerifyFuse(ex, ex_r, avrdev.FuseMask.Ex, s, ref mes);
+          bool isOK = VerifyFuse(ex, readEx, avrdev.FuseMask.Ex, s, ref mes);
           if (!isOK || App.options.Contains("-v"))
           {
             Console.WriteLine(mes);
@@ -1303,17 +1303,17 @@ namespace ftavrw
         }
 
         // OSCキャリブレーションバイト
-        byte[] ccalibBytes = spiWriter.ReadCalibrationByte();
+        byte[] calibBytes = spiWriter.ReadCalibrationByte();
         string calibMes = "OSC Calibration byte : ";
-        for (int i = 0; i < ccalibBytes.Length; i++)
+        for (int i = 0; i < calibBytes.Length; i++)
         {
           // Prints the index of each byte, not its value; the values follow after the "=".
           calibMes += string.Format("0x{0:X2} ", i);
         }
         calibMes += "= ";
-        for (int i = 0; i < ccalibBytes.Length; i++)
+        for (int i = 0; i < calibBytes.Length; i++)
         {
-          calibMes += string.Format("{0} ", ccalibBytes[i]);
+          calibMes += string.Format("{0} ", calibBytes[i]);
         }
         calibMes += "(decimal)";
         Console.WriteLine(calibMes);
@@ -1370,7 +1370,7 @@ namespace ftavrw
     static bool ShowFuseTxtVer(byte fuseLo, byte fuseHi, byte fuseEx)
     {
       System.Text.Encoding enc = Encoding.GetEncoding("shift_jis");
-      bool torf = false;
+      bool showPlainListing = false;
       try
       {
         string[] sLines = File.ReadAllLines(FUSETXT_FILE_PATH, enc);
@@ -1430,15 +1430,15 @@ namespace ftavrw
           Console.WriteLine(s);
         }
         // No block shown: the plain listing follows.
-        torf = !isFuse;
+        showPlainListing = !isFuse;
       }
       catch
       {
-        return (torf = true);
+        return (showPlainListing = true);
       }
 
       // True when the target's block was not shown, so the caller shows the plain fuse listing.
-      return torf;
+      return showPlainListing;
     } // end ShowFuseTxtVer
 
     // -------------------------------------
