@@ -78,7 +78,7 @@ namespace IntelHexFormat
 
         public static string[] ByteArrayToHexFormat(byte[] datas)
         {
-            return ByteArrayToHexFormat(datas, 0x10);   // 16
+            return ByteArrayToHexFormat(datas, Record.DEFAULT_DATACOUNT);
         }
 
         public static string[] ByteArrayToHexFormat(byte[] datas, int dataCount)
@@ -86,7 +86,7 @@ namespace IntelHexFormat
             if (datas == null || MAX_DATA_SIZE < datas.Length) { return null; }
 
             // Out-of-range record sizes are clamped to 255.
-            if (dataCount <= 0 || 0xFF < dataCount) { dataCount = 0xFF; }
+            if (dataCount <= 0 || Record.MAX_DATACOUNT < dataCount) { dataCount = Record.MAX_DATACOUNT; }
 
             int iPageAdrs;
             string sRecordSegment = null;

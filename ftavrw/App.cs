@@ -1,4 +1,5 @@
 using System.Collections.Specialized;
+using IntelHexFormat;
 
 namespace ftavrw
 {
@@ -36,8 +37,8 @@ namespace ftavrw
         public static byte fuseEx;
         public static byte lockBits;
 
-        public static int hfFlashDataCount = 16;
-        public static int hfEepDataCount = 16;
+        public static int hfFlashDataCount = Record.DEFAULT_DATACOUNT;
+        public static int hfEepDataCount = Record.DEFAULT_DATACOUNT;
 
         public static string avrName = null;
     }

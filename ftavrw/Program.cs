@@ -94,7 +94,7 @@ namespace ftavrw
       // FT232Rの準備を待つ(10秒)
       for (int i = 0; i < 10; i++)
       {
-        if ((ftStat = ftdev.OpenByIndex(App.devidx)) == 0){break;}
+        if ((ftStat = ftdev.OpenByIndex(App.devidx)) == FTDI.FT_STATUS.FT_OK){break;}
         if (i == 0)
         {
           Console.WriteLine("FT232 ready...");
@@ -110,11 +110,11 @@ namespace ftavrw
       byte portMask = GetPortMask(App.pinAssign);
 
       // FT232Rの設定　ソフトウエアリセット、ボーレート設定、タイムアウト設定
-      if ((ftStat = ftdev.ResetDevice())               != 0 || 
-          (ftStat = ftdev.ResetPort())                 != 0 || 
-          (ftStat = ftdev.SetBitMode(portMask, 0x04))  != 0 || 
-          (ftStat = ftdev.SetBaudRate(App.baudRate))   != 0 || 
-          (ftStat = ftdev.SetTimeouts(500, 500))       != 0)
+      if ((ftStat = ftdev.ResetDevice())               != FTDI.FT_STATUS.FT_OK || 
+          (ftStat = ftdev.ResetPort())                 != FTDI.FT_STATUS.FT_OK || 
+          (ftStat = ftdev.SetBitMode(portMask, 0x04))  != FTDI.FT_STATUS.FT_OK || 
+          (ftStat = ftdev.SetBaudRate(App.baudRate))   != FTDI.FT_STATUS.FT_OK || 
+          (ftStat = ftdev.SetTimeouts(500, 500))       != FTDI.FT_STATUS.FT_OK)
       {
         AppClose("FT232 initialize error.", ErrorCode.FT232_InitializeError);
       }
@@ -125,10 +125,10 @@ namespace ftavrw
       GC.Collect();
 
       // go 指定は、RESETをHにして終了
-      if (App.options.Contains("go")){AvrExec(true);}
+      if (App.options.Contains(AvrCmd.GO)){AvrExec(true);}
 
       // stop 指定は、RESETをLにして終了
-      if (App.options.Contains("stop")){AvrExec(false);}
+      if (App.options.Contains(AvrCmd.STOP)){AvrExec(false);}
 
 
       // プログラミングモード開始(４回、待ち時間を変えながらトライ)
@@ -517,7 +517,7 @@ namespace ftavrw
       {
         a = s.ToLower();
         // "-" または "go" "stop" で始まるのはオプション指定扱い
-        if (a.StartsWith("-") || a == "go" || a == "stop")
+        if (a.StartsWith("-") || a == AvrCmd.GO || a == AvrCmd.STOP)
         {
           // 重複を避けて追加
           SafeScAdd(clOpt, a);
@@ -711,11 +711,11 @@ namespace ftavrw
         {
           App.avrName = s.Substring(2); // "-tATxmega128A1"
         }
-        else if (s == "go")
+        else if (s == AvrCmd.GO)
         {
           SafeScAdd(App.options, s); // "go"
         }
-        else if (s == "stop")
+        else if (s == AvrCmd.STOP)
         {
           SafeScAdd(App.options, s); // "stop"
         }
@@ -734,7 +734,7 @@ namespace ftavrw
     static int GetRecordByteCount(string sn)
     {
       // 数値指定なしの場合は、sn==""になる
-      int num = 16;
+      int num = Record.DEFAULT_DATACOUNT;
       if (string.IsNullOrEmpty(sn))
       {
         return num;
@@ -748,9 +748,9 @@ namespace ftavrw
 
       // A number outside 1..255 is clamped to 255. Text that does not parse leaves the default 16
       // in place and is not reported as an error.
-      if (num <= 0 || 255 < num)
+      if (num <= 0 || Record.MAX_DATACOUNT < num)
       {
-        num = 255;
+        num = Record.MAX_DATACOUNT;
       }
 
       return num;
@@ -800,12 +800,13 @@ namespace ftavrw
     {
       if (pinAssigns == null || pinAssigns.Length != 4)
       {
-        return 7; // D0, D1, D2
+        return PaIdx.DEFAULT_MASK; // D0, D1, D2
       }
 
-      // Only pins 0, 1 and 3 become outputs; pin 2 is left as an input, presumably the line read
-      // back from the target. The fallback mask 7 sets D0 to D2.
-      int portMask = (1 << pinAssigns[0]) | (1 << pinAssigns[1]) | (1 << pinAssigns[3]);
+      // Only RESET, SCK and MOSI become outputs; MISO is left as an input, the line read back from
+      // the target. The fallback mask 7 sets D0 to D2.
+      int portMask = (1 << pinAssigns[PaIdx.RESET]) | (1 << pinAssigns[PaIdx.SCK]) | 
+                     (1 << pinAssigns[PaIdx.MOSI]);
       return (byte)portMask;
     }
 
@@ -814,7 +815,7 @@ namespace ftavrw
     // ボーレート値の初期化、FT232Rの特性を考慮して少し調整して返す
     static uint GetBaudRate(uint num)
     {
-      const uint BAUDMAX_FT232R = 115200 ; // 上限
+      const uint BAUDMAX_FT232R = BaudRate.MAX ; // 上限
 
       if (num == 0)
       {
@@ -829,16 +830,16 @@ namespace ftavrw
 
       // Values 1 to 12 are shorthand for multiples of 9600, e.g. 3 gives 28800. 0 is first raised
       // to 1, so it also gives 9600.
-      if (num <= 12)
+      if (num <= BaudRate.STEP_MAX)
       {
-        iBaud = 9600 * (uint)num; // かんたん指定を9600倍する
+        iBaud = BaudRate.STEP_UNIT * (uint)num; // かんたん指定を9600倍する
       }
       // Larger values are rounded down to a multiple of 4800, e.g. 20000 gives 19200. Values from
       // 13 to 4799 pass through unchanged.
-      if (4800 <= num)
+      if (BaudRate.UNIT <= num)
       {
         // 4800の倍数に切り捨てる
-        iBaud = num / 4800 * 4800;
+        iBaud = num / BaudRate.UNIT * BaudRate.UNIT;
       }
 
       return iBaud;
