@@ -153,8 +153,7 @@ namespace AvrProgrammer {
 			}
 			// Picks up whatever is still buffered after the process has exited, since the loop
 			// above stops as soon as HasExited turns true.
-			string s = process.StandardOutput.ReadToEnd();
-			output.AppendText(s);
+			output.AppendText(process.StandardOutput.ReadToEnd());
 			output.AppendText("---------- OK ----------" + Environment.NewLine);
 			process.Close();
 			process = null;
@@ -314,8 +313,7 @@ namespace AvrProgrammer {
 					s[i] = '"' + s[i] + '"';	// " "で囲う (起動用)
 				}
 			}
-			string r = string.Join(" ", s);
-			return r;
+			return string.Join(" ", s);
 		}
 
 		/// <summary>
@@ -356,8 +354,7 @@ namespace AvrProgrammer {
 			string fs = chkFlash.Checked ? "-rp" + udFlashRecordSize.Value : "";
 			string es = chkEepRom.Checked ? "-re" + udEepRomRecordSize.Value : "";
 			string fsw = chkFuse.Checked ? "-rf" : "";
-			string ss = string.Format("{0} {1} {2}", fs, es, fsw).Trim();
-			return ss;
+			return string.Format("{0} {1} {2}", fs, es, fsw).Trim();
 		}
 
 		/// <summary>
@@ -665,8 +662,7 @@ namespace AvrProgrammer {
 			if (i < 0 || tscbBaudrate.Items.Count < i) {	// 範囲外の値は制御返却
 				return;
 			}
-			int s = i;
-			switch (s) {
+			switch (i) {
 				// The last item adds no -br option, so the tool's own rate is used.
 				case 13:	// FTAVRW指定
 					tsbtnBaudrate.Text = "FTAVRWによる";

@@ -10,8 +10,7 @@ namespace IntelHexFormat
 
         public static int HexFileToWriteBuffer(string filepath, byte[] writeBuf)
         {
-            string[] readLines = Fn.ReadAllLines(filepath);
-            return WriteToBuffer(readLines, writeBuf);
+            return WriteToBuffer(Fn.ReadAllLines(filepath), writeBuf);
         }
 
         public static int WriteToBuffer(string[] hexRecords, byte[] writeBuf)
@@ -94,11 +93,10 @@ namespace IntelHexFormat
             bool isDirty = false;
             StringCollection collectedLines = new StringCollection();
 
-            int iPageSize = dataCount;
             int len;
             
             // A record stops at the end of its 64 KB block, so each block starts a new record.
-            for (int idx = 0; idx < datas.Length; idx += Math.Min(iPageSize, 0x10000 - idx % 0x10000))
+            for (int idx = 0; idx < datas.Length; idx += Math.Min(dataCount, 0x10000 - idx % 0x10000))
             {
                 // Each new 64 KB block emits a segment record, but only before the next non-empty
                 // data record.
@@ -114,7 +112,7 @@ namespace IntelHexFormat
                     isDirty = true;
                 }
 
-                len = Math.Min(Math.Min(iPageSize, 0x10000 - iPageAdrs), datas.Length - idx);
+                len = Math.Min(Math.Min(dataCount, 0x10000 - iPageAdrs), datas.Length - idx);
                 
                 int i;
                 // Trailing erased 0xFFFF words are not written. A run that is all 0xFF produces no
@@ -147,9 +145,7 @@ namespace IntelHexFormat
 
             Fn.SafeScAdd(collectedLines, Record.BuildEndRecord());
 
-            string[] ret = Fn.ScToArray(collectedLines);
-
-            return ret;
+            return Fn.ScToArray(collectedLines);
         }
 
     } // class

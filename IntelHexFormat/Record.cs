@@ -95,11 +95,10 @@ namespace IntelHexFormat
             if (dataBytes.Length < (idxStart + length)) { return null; }
             if (MAX_DATACOUNT < length) { return null; }
 
-            int iLen = length;
-            int iSum = iLen + HiByte(adrs) + LoByte(adrs) + recordType;
-            StringBuilder stb = new StringBuilder((iLen + 10) * 2);
+            int iSum = length + HiByte(adrs) + LoByte(adrs) + recordType;
+            StringBuilder stb = new StringBuilder((length + 10) * 2);
 
-            stb.AppendFormat("{0:X2}{1:X4}{2:X2}", iLen, adrs, recordType);
+            stb.AppendFormat("{0:X2}{1:X4}{2:X2}", length, adrs, recordType);
 
             int idx;
             for (idx = idxStart; idx < idxStart + length; idx++)
@@ -116,9 +115,7 @@ namespace IntelHexFormat
                 iSum = 0x100 - iSum;
             }
 
-            string str = ":" + stb.ToString() + iSum.ToString("X2");
-            stb = null;
-            return str;
+            return ":" + stb.ToString() + iSum.ToString("X2");
 
         } // Implode
 
@@ -140,8 +137,7 @@ namespace IntelHexFormat
             }
             if (iLen == 0) { return null; }
 
-            string str = Implode(TypeID.DataRecord, adrs, dataBytes, idxStart, iLen);
-            return str;
+            return Implode(TypeID.DataRecord, adrs, dataBytes, idxStart, iLen);
         }
 
         public static string BuildEndRecord()
@@ -156,11 +152,8 @@ namespace IntelHexFormat
 
             short iExtAdrs = (short)(offsetAdrs >> 4);
             byte[] dataBytes = { HiByte(iExtAdrs), LoByte(iExtAdrs) };
-            string str;
 
-            str = Implode(TypeID.SegmentRecord, 0, dataBytes);
-
-            return str;
+            return Implode(TypeID.SegmentRecord, 0, dataBytes);
         }
 
         /// <summary>

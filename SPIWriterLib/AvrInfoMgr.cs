@@ -289,8 +289,7 @@ namespace SPIWriterLib
         {
             // A byte below 0x90 gives a negative power, a fraction that is multiplied before the
             // cast. For example, 0x8F gives 0.5 * 1024 = 512.
-            int val = (int)(Math.Pow(2.0, (double)(sigByteFlash - 0x90)) * 1024);
-            return val;
+            return (int)(Math.Pow(2.0, sigByteFlash - 0x90) * 1024);
         }
     }
 }

@@ -89,12 +89,11 @@ namespace ftavrw
 
       // F232オープン
       ftdev = new FTDI();
-      FTDI.FT_STATUS ftStat = 0;
 
       // FT232Rの準備を待つ(10秒)
       for (int i = 0; i < 10; i++)
       {
-        if ((ftStat = ftdev.OpenByIndex(App.devidx)) == FTDI.FT_STATUS.FT_OK){break;}
+        if (ftdev.OpenByIndex(App.devidx) == FTDI.FT_STATUS.FT_OK){break;}
         if (i == 0)
         {
           Console.WriteLine("FT232 ready...");
@@ -110,11 +109,11 @@ namespace ftavrw
       byte portMask = GetPortMask(App.pinAssign);
 
       // FT232Rの設定　ソフトウエアリセット、ボーレート設定、タイムアウト設定
-      if ((ftStat = ftdev.ResetDevice())               != FTDI.FT_STATUS.FT_OK || 
-          (ftStat = ftdev.ResetPort())                 != FTDI.FT_STATUS.FT_OK || 
-          (ftStat = ftdev.SetBitMode(portMask, 0x04))  != FTDI.FT_STATUS.FT_OK || 
-          (ftStat = ftdev.SetBaudRate(App.baudRate))   != FTDI.FT_STATUS.FT_OK || 
-          (ftStat = ftdev.SetTimeouts(500, 500))       != FTDI.FT_STATUS.FT_OK)
+      if (ftdev.ResetDevice()               != FTDI.FT_STATUS.FT_OK || 
+          ftdev.ResetPort()                 != FTDI.FT_STATUS.FT_OK || 
+          ftdev.SetBitMode(portMask, 0x04)  != FTDI.FT_STATUS.FT_OK || 
+          ftdev.SetBaudRate(App.baudRate)   != FTDI.FT_STATUS.FT_OK || 
+          ftdev.SetTimeouts(500, 500)       != FTDI.FT_STATUS.FT_OK)
       {
         AppClose("FT232 initialize error.", ErrorCode.FT232_InitializeError);
       }
@@ -805,9 +804,8 @@ namespace ftavrw
 
       // Only RESET, SCK and MOSI become outputs; MISO is left as an input, the line read back from
       // the target. The fallback mask 7 sets D0 to D2.
-      int portMask = (1 << pinAssigns[PaIdx.RESET]) | (1 << pinAssigns[PaIdx.SCK]) | 
-                     (1 << pinAssigns[PaIdx.MOSI]);
-      return (byte)portMask;
+      return (byte)((1 << pinAssigns[PaIdx.RESET]) | (1 << pinAssigns[PaIdx.SCK]) | 
+                    (1 << pinAssigns[PaIdx.MOSI]));
     }
 
     // -------------------------------------
@@ -832,7 +830,7 @@ namespace ftavrw
       // to 1, so it also gives 9600.
       if (num <= BaudRate.STEP_MAX)
       {
-        iBaud = BaudRate.STEP_UNIT * (uint)num; // かんたん指定を9600倍する
+        iBaud = BaudRate.STEP_UNIT * num; // かんたん指定を9600倍する
       }
       // Larger values are rounded down to a multiple of 4800, e.g. 20000 gives 19200. Values from
       // 13 to 4799 pass through unchanged.
@@ -1435,7 +1433,7 @@ namespace ftavrw
       }
       catch
       {
-        return (showPlainListing = true);
+        return true;
       }
 
       // True when the target's block was not shown, so the caller shows the plain fuse listing.
