@@ -813,16 +813,14 @@ namespace ftavrw
     // ボーレート値の初期化、FT232Rの特性を考慮して少し調整して返す
     static uint GetBaudRate(uint num)
     {
-      const uint BAUDMAX_FT232R = BaudRate.MAX ; // 上限
-
       if (num == 0)
       {
         num = 1; // 0は不正な値。9600baudにする
       }
 
-      if (BAUDMAX_FT232R < num)
+      if (BaudRate.MAX < num) // 上限
       {
-        num = BAUDMAX_FT232R;  // 不正値(大きすぎる値)
+        num = BaudRate.MAX;  // 不正値(大きすぎる値)
       }
       uint iBaud = num;
 
